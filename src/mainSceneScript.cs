@@ -240,12 +240,9 @@ public class mainSceneScript : MonoBehaviour {
     void FixedUpdate()
     {
         disableRewardMessages();
-        // Each dead bot improves the player's place by one, but only while the player is alive.
-        // With 4 bots and 2 destroyed the player is 3rd. Once the player dies, place falls back to
-        // 5.
+        // Each dead bot improves the player's place by one. With 4 bots and 2 destroyed the player
+        // is 3rd.
         place = botsCount + 1;
-        if (currentVhicle.GetComponent<CarControl>().isAlife)
-        {
 			for(int i = 0; i < botsCount; i++)
             {
                 if (!bots[i].GetComponent<CarControl>().isAlife)
@@ -253,7 +250,6 @@ public class mainSceneScript : MonoBehaviour {
                     place--;
                 }
             }
-        }
         // The bar grows as hit points drop, which assumes a 0..1000 range. On a 1280-wide screen
         // at 250 hp it is 400 * 750 / 1000 = 300 pixels wide.
         healthBarColor.pixelInset = new Rect(Screen.width/35, Screen.height/2 - Screen.height/5.2f, Screen.width / 3.2f * (1000 - currentVhicle.GetComponent<CarControl>().hitPoints) / 1000, Screen.width / 30);
@@ -317,10 +313,9 @@ public class mainSceneScript : MonoBehaviour {
                 // timeScale 0 does not count against the 60 seconds.
                 timeFromStart = 60 - Time.timeSinceLevelLoad;
                 timer.text = Mathf.Round(timeFromStart).ToString();
-                // Surviving the full minute pays the same as first place. This branch can pay even
-                // after a place payout in the same step, because isGameOver is only checked once
-                // above.
-                if(timeFromStart <= 0)
+                // Surviving the full minute pays the same as first place, unless a place payout
+                // ended the round in the same step.
+                if(timeFromStart <= 0 && !isGameOver)
                 {
                     playerWin.pixelInset = new Rect(-Screen.width / 4, -Screen.height / 4, Screen.width / 2, Screen.height / 2);
                     playerWin.gameObject.SetActive(true);

@@ -46,8 +46,6 @@ public static class Example
         // Each GUI element by its field's name, centred on the screen; the panels start hidden.
         foreach (var f in typeof(mainSceneScript).GetFields().Where(f => f.FieldType == typeof(GUITexture) || f.FieldType == typeof(GUIText)))
         {
-            if (f.Name == "healthBarColor")
-                continue;
             var element = new GameObject(f.Name);
             element.transform.position = new Vector3(0.5f, 0.5f, 0);
             f.SetValue(main, f.FieldType == typeof(GUIText) ? element.AddComponent<GUIText>() : element.AddComponent<GUITexture>());
@@ -104,7 +102,7 @@ public static class Example
                         foreach (var f in typeof(mainSceneScript).GetFields())
                         {
                             var v = f.GetValue(main);
-                            if (v is GUITexture t && (t.gameObject == null || t.gameObject.activeSelf) && t.pixelInset.width > 0 && t.pixelInset.height > 0)
+                            if (v is GUITexture t && t.gameObject.activeSelf && t.pixelInset.width > 0 && t.pixelInset.height > 0)
                                 Console.WriteLine($"{f.Name} {t.pixelInset}");
                             if (v is GUIText text && text.gameObject.activeSelf)
                                 Console.WriteLine($"{f.Name} '{text.text}'");

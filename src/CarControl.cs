@@ -43,6 +43,8 @@ public class CarControl : MonoBehaviour {
     void OnCollisionEnter (Collision collision) {
         if (!isAlife || collision.gameObject.GetComponent<CarControl>() == null)
             return;
+        // With no physics to part them, the knock throws the car back as far again from the other.
+        transform.position = transform.position + (transform.position - collision.gameObject.transform.position);
         hitPoints -= damage;
         if (hitPoints <= 0)
         {

@@ -19,7 +19,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             var map = new Dictionary<object, object>();
-            foreach (var g in Tree((GameObject)original))
+            foreach (var g in Tree((GameObject)original).ToList())
             {
                 var copy = new GameObject(g.name);
                 copy.components.Clear();

@@ -93,10 +93,10 @@ public static class Example
                         foreach (var car in main.bots.Prepend(main.currentVhicle).Where(c => c != null))
                         {
                             var c = car.GetComponent<CarControl>();
-                            Console.WriteLine($"{car.name} at {car.transform.position} hp {c.hitPoints} alive {c.isAlife} marker {c.marker.renderer.material.color}"
+                            Console.WriteLine($"{car.name} at {car.transform.position} heading {car.transform.rotation.eulerAngles.y:F0} hp {c.hitPoints} alive {c.isAlife} marker {c.marker.renderer.material.color}"
                                 + (c.human ? "" : $" target {c.target[c.currentWaypoint].name} health text '{c.carHealth.GetComponent<GUIText>().text}'"));
                         }
-                        Console.WriteLine($"camera at {main.camera.transform.position}, minimap at {main.minimapCamera.transform.position}");
+                        Console.WriteLine($"camera at {main.camera.transform.position}, minimap at {main.minimapCamera.transform.position} turned {main.minimapCamera.transform.rotation.eulerAngles}");
                         break;
                     case "hud":
                         foreach (var f in typeof(mainSceneScript).GetFields())

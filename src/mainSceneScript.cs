@@ -111,7 +111,6 @@ public class mainSceneScript : MonoBehaviour {
                     bots[i].GetComponent<CarControl>().target.Add(bots[j]);
                 }
             }
-            bots[i].GetComponent<CarControl>().target.Add(currentVhicle);
         }
 
         for(int i = 0; i < botsCount; i++)
@@ -194,7 +193,7 @@ public class mainSceneScript : MonoBehaviour {
 		// The minimap camera sits 100 units above the player and looks straight down.
 		minimapCamera.transform.position = new Vector3(currentVhicle.transform.position.x, currentVhicle.transform.position.y + 100, currentVhicle.transform.position.z);
 		
-		minimapCamera.transform.rotation = Quaternion.Euler(90, currentVhicle.transform.localRotation.y, currentVhicle.transform.rotation.z);
+		minimapCamera.transform.rotation = Quaternion.Euler(90, currentVhicle.transform.localRotation.eulerAngles.y, currentVhicle.transform.rotation.eulerAngles.z);
 		
         GetInput();	
 		

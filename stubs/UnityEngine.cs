@@ -206,6 +206,21 @@ namespace UnityEngine
             return From(N.Quaternion.CreateFromYawPitchRoll(y * rad, x * rad, z * rad));
         }
 
+        // Back to Unity's Euler angles in degrees, each in 0..360.
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                const float deg = 180 / MathF.PI;
+                float ex = MathF.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1)) * deg;
+                float ey = MathF.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y)) * deg;
+                float ez = MathF.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z)) * deg;
+                // Looking straight up or down, y and z turn about one axis: all of it goes to y.
+                if (MathF.Abs(2 * (w * x - y * z)) > 0.9999f) { ey = 2 * MathF.Atan2(y, w) * deg; ez = 0; }
+                return new Vector3((ex + 360) % 360, (ey + 360) % 360, (ez + 360) % 360);
+            }
+        }
+
         public static Quaternion Inverse(Quaternion q) { return From(N.Quaternion.Inverse(q.n)); }
         public static Quaternion operator *(Quaternion a, Quaternion b) { return From(a.n * b.n); }
 

@@ -98,8 +98,8 @@ public class JobTests
         Assert.False(main.timer.gameObject.activeSelf);
         foreach (var bot in main.bots)
         {
-            Assert.Equal(new[] { main.currentVhicle }.Concat(main.bots.Where(b => b != bot)).Append(main.currentVhicle), Car(bot).target);
-            Assert.InRange(Car(bot).currentWaypoint, 0, 4);
+            Assert.Equal(new[] { main.currentVhicle }.Concat(main.bots.Where(b => b != bot)), Car(bot).target);
+            Assert.InRange(Car(bot).currentWaypoint, 0, 3);
         }
     }
 

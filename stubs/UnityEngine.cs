@@ -212,11 +212,12 @@ namespace UnityEngine
             get
             {
                 const float deg = 180 / MathF.PI;
-                float ex = MathF.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1)) * deg;
+                float sinX = 2 * (w * x - y * z);
+                float ex = MathF.Asin(Math.Clamp(sinX, -1, 1)) * deg;
                 float ey = MathF.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y)) * deg;
                 float ez = MathF.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z)) * deg;
                 // Looking straight up or down, y and z turn about one axis: all of it goes to y.
-                if (MathF.Abs(2 * (w * x - y * z)) > 0.9999f) { ey = 2 * MathF.Atan2(y, w) * deg; ez = 0; }
+                if (MathF.Abs(sinX) > 0.9999f) { ey = 2 * MathF.Atan2(y, w) * deg; ez = 0; }
                 return new Vector3((ex + 360) % 360, (ey + 360) % 360, (ez + 360) % 360);
             }
         }

@@ -90,13 +90,13 @@ public class mainSceneScript : MonoBehaviour {
 			
 			// The int overload excludes the upper bound, so this is always a valid index into
 			// vehicles. Bots may share a model with each other or with the player.
-			int maxRandomNum = Random.Range(0, vehicles.Length);
+			int randomVehicleIndex = Random.Range(0, vehicles.Length);
 			
-            bots.Add(Instantiate(vehicles[maxRandomNum], playerResps[i + 1].transform.position, playerResps[i + 1].transform.rotation) as GameObject);
+            bots.Add(Instantiate(vehicles[randomVehicleIndex], playerResps[i + 1].transform.position, playerResps[i + 1].transform.rotation) as GameObject);
             bots[i].GetComponent<CarControl>().human = false;
             // Binds each bot to a scene object named bot1health, bot2health and so on. Those names
             // must exist in the scene, or carHealth is left null.
-            bots[i].GetComponent<CarControl>().carHealth = (GameObject.Find("bot" + (i + 1).ToString() + "health"));
+            bots[i].GetComponent<CarControl>().carHealth = GameObject.Find("bot" + (i + 1).ToString() + "health");
 			bots[i].GetComponent<CarControl>().marker.renderer.material.color = Color.red;
         }
 

@@ -8,7 +8,7 @@ public class musicScript : MonoBehaviour {
     public AudioClip[] musicClips;
     public AudioSource musicPlaying;
 	void Start () {
-        GetComponent<AudioSource>().clip = musicClips[UnityEngine.Random.Range(0, musicClips.Length)];
+        GetComponent<AudioSource>().clip = musicClips[Random.Range(0, musicClips.Length)];
         GetComponent<AudioSource>().Play();
 	}
 	
@@ -16,7 +16,7 @@ public class musicScript : MonoBehaviour {
         // When a track ends, another random one starts. The same track can repeat.
         if (!GetComponent<AudioSource>().isPlaying)
         {
-            GetComponent<AudioSource>().clip = musicClips[UnityEngine.Random.Range(0, musicClips.Length)];
+            GetComponent<AudioSource>().clip = musicClips[Random.Range(0, musicClips.Length)];
             GetComponent<AudioSource>().Play();
         }
 	}
